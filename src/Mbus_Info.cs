@@ -309,8 +309,9 @@ namespace MbusInfo
             tou1++;
             int weizunjishu = 0;
             // The second chain uses the same top-bit rule and jsweizuncishu ends as its last byte,
-            // so for 0x83 0x13 the parsing below sees 0x13. It is therefore never above 0x7f after
-            // this loop.
+            // so for 0x83 0x13 the parsing below sees 0x13. jsweizunshou keeps the first byte, so a
+            // 0xFB VIF reaches the 0xfb branch below with jsweizuncishu as its extension byte.
+            byte jsweizunshou = bt[touIndex + tou1];
             byte jsweizuncishu = bt[touIndex + tou1];
             while (jsweizuncishu > 0x7f)
             {
@@ -329,8 +330,8 @@ namespace MbusInfo
             double value = 0;
             #region//设定字节偏移量
             // Taken only when the first chain had a follow-on byte and its last byte is non-zero.
-            // No value is read here: tou1 skips the data length coded in the first byte's low
-            // nibble. The record then ends unless the 0x04 case flags ljll1 or ljll2.
+            // tou1 skips the data length coded in the first byte's low nibble; only the 0x04 case
+            // reads its four bytes as 32-bit binary. The record then ends unless it flags ljll1 or ljll2.
             if (tou > 0x7f && (jsFeiLeiZu & 0xff) > 0)//压缩帧
             {
                 // Skip lengths by nibble: 1–4 and 9–0x0c skip 1–4 bytes, 5 skips 4, 6 and 0x0e
@@ -347,6 +348,7 @@ namespace MbusInfo
                         tou1 += 3;
                         break;
                     case 0x04:
+                        value = Assistant.getBinary(bt, touIndex + tou1, 4);
                         tou1 += 4;
                         // The first byte's high nibble must be 0x80 and the last second-chain byte
                         // below 0x10. The high nibble 0x10, 0x20 or 0x40 then picks LJRL1, LJRL2
@@ -557,7 +559,7 @@ namespace MbusInfo
             #region//数值解析
             // The quantity group is bits 3–6 of jsweizuncishu and the exponent e is its low three
             // bits. For example, 0x13 gives group 2 with e = 3, and 0x2A gives group 5 with e = 2.
-            if ((jsweizuncishu & 0x7f) >= 0x00 && (jsweizuncishu & 0x7f) < 0x7b)
+            if (jsweizunshou != 0xfb && (jsweizuncishu & 0x7f) >= 0x00 && (jsweizuncishu & 0x7f) < 0x7b)
             {
                 switch ((jsweizuncishu >> 3) & 0x0f)
                 {
@@ -735,7 +737,7 @@ namespace MbusInfo
                 }
             }
 
-            else if (jsweizuncishu == 0xfb)
+            else if (jsweizunshou == 0xfb)
             {
                 switch ((jsweizuncishu >> 3) & 0x0f)
                 {

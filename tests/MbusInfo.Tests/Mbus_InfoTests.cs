@@ -69,6 +69,22 @@ public class Mbus_InfoTests
     }
 
     [Fact]
+    public void R_Data_Eu_ReadsTariffRecordValue()
+    {
+        MbusModel mm = Read(YiJi, EuFrame("84 10 0E 20 4E 00 00"));
+        Assert.Equal(("20000000000", "J"), (mm.LJRL1, mm.LJRL1DW));
+    }
+
+    [Theory]
+    [InlineData("04 FB 00 10 27 00 00", "mwh")]
+    [InlineData("04 FB 08 10 27 00 00", "GJ")]
+    public void R_Data_Eu_DecodesFbExtensionEnergy(string record, string unit)
+    {
+        MbusModel mm = Read(YiJi, EuFrame(record));
+        Assert.Equal(("1000", unit), (mm.LJRL, mm.LJRLDW));
+    }
+
+    [Fact]
     public void R_Data_China_DecodesWaterReply()
     {
         MbusModel mm = Read(ZhongGuo, Hex("68 10 11 22 33 44 55 66 77 81 16 90 1F 00 78 56 34 12 2C 16"));
