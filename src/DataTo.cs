@@ -61,9 +61,7 @@ namespace MbusInfo
         }
         public static byte IntToByte_DZJ(int data)//低字节
         {
-            // Convert.ToByte throws OverflowException for values outside 0 to 255; it does not
-            // keep the low byte.
-            return Convert.ToByte(data);
+            return (byte)(data & 0xff);
         }
 
         public static byte[] IntToByte(Int16 data)//小端

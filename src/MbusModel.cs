@@ -371,9 +371,7 @@ namespace MbusInfo
 
             for (int h = 0; h < len; h++)
             {
-                // Each byte is promoted to int before the shift, so the shift and the sum happen
-                // in int before being added to the long.
-                num = num + (bt[StartByte + h] << (8 * h));
+                num = num + ((long)bt[StartByte + h] << (8 * h));
             }
                 
             return num;

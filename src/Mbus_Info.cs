@@ -564,8 +564,9 @@ namespace MbusInfo
                 switch ((jsweizuncishu >> 3) & 0x0f)
                 {
                     case 0x00:
-                        // Group 0 stores the raw value in wh without scaling, and only when bits
-                        // 4–6 of jsFeiLeiZu are zero.
+                        // Group 0 multiplies by Assistant.power(10, e) and divides by 1000 before
+                        // storing in wh, and only when bits 4–6 of jsFeiLeiZu are zero.
+                        value = value * Assistant.power(10, jsweizuncishu & 7) / 1000;
                         if (((jsFeiLeiZu >> 4) & 0x07) == 0)
                         {
                             mm.LJRL = Convert.ToString(value);
@@ -669,12 +670,12 @@ namespace MbusInfo
                             mm.SSRLDW = "j/h";
                         }
                         break;
-                    case 0x07://L/h
+                    case 0x07://m3/h
                         value = value * Assistant.power(10, jsweizuncishu & 7) / 1000000;
                         if (((jsFeiLeiZu >> 4) & 0x03) == 0)
                         {
                             mm.SSLL = Convert.ToString(value);
-                            mm.SSLLDW = "L/h";
+                            mm.SSLLDW = "m3/h";
                         }
                         break;
                     case 0x08://m3/min
@@ -690,7 +691,7 @@ namespace MbusInfo
                         if (((jsFeiLeiZu >> 4) & 0x03) == 0)
                         {
                             mm.SSLL = Convert.ToString(value);
-                            mm.SSLLDW = "m3/min";
+                            mm.SSLLDW = "m3/s";
                         }
                         break;
                     case 0x0a:

@@ -51,13 +51,16 @@ public class Mbus_InfoTests
     public void R_Data_Eu_DecodesLongFrameRecords()
     {
         MbusModel mm = Read(YiJi, EuFrame(
-            "04 13 39 30 00 00  0C 06 78 56 34 12  02 22 10 00  02 5A C8 00  02 5E 2C 01  02 62 64 00"));
+            "04 13 39 30 00 00  0C 06 78 56 34 12  02 22 10 00  02 5A C8 00  02 5E 2C 01  02 62 64 00"
+            + "  02 3B 10 27  06 2B 00 00 00 80 01 00"));
         Assert.True(mm.ISSUCCESS);
         Assert.Equal("5", mm.YJDZ);
         Assert.Equal("12345678", mm.EJDZ);
         Assert.Equal("ABCD", mm.CSH);
         Assert.Equal(("12.345", "m3"), (mm.LJLL, mm.LJLLDW));
-        Assert.Equal(("12345678", "wh"), (mm.LJRL, mm.LJRLDW));
+        Assert.Equal(("12345678000", "wh"), (mm.LJRL, mm.LJRLDW));
+        Assert.Equal(("10", "m3/h"), (mm.SSLL, mm.SSLLDW));
+        Assert.Equal(("6442450944", "W"), (mm.SSRL, mm.SSRLDW));
         Assert.Equal(("16", "小时"), (mm.LJGZSJ, mm.LJGZSJDW));
         Assert.Equal(("20", "30", "-10"), (mm.GW, mm.HW, mm.WC));
     }
