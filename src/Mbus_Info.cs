@@ -279,10 +279,8 @@ namespace MbusInfo
             int tou1 = 0;//字节偏移量
             int feileishuzu = 0;
             int tou = 0;
-            int daiweifu = 0;
-            int shuzhizhoushu = 0;
-            int ljll1 = 0;
-            int ljll2 = 0;
+            int ljrl = 0;
+            int ljll = 0;
 
             // A byte above 0x7f has its top bit set and is followed by another byte of the same
             // chain. tou keeps the first byte only if a follow-on exists, jsFeiLeiZu ends as the
@@ -331,7 +329,7 @@ namespace MbusInfo
             #region//设定字节偏移量
             // Taken only when the first chain had a follow-on byte and its last byte is non-zero.
             // tou1 skips the data length coded in the first byte's low nibble; only the 0x04 case
-            // reads its four bytes as 32-bit binary. The record then ends unless it flags ljll1 or ljll2.
+            // reads its four bytes as 32-bit binary. The record then ends unless it flags ljrl or ljll.
             if (tou > 0x7f && (jsFeiLeiZu & 0xff) > 0)//压缩帧
             {
                 // Skip lengths by nibble: 1–4 and 9–0x0c skip 1–4 bytes, 5 skips 4, 6 and 0x0e
@@ -360,18 +358,18 @@ namespace MbusInfo
                             {
                                 case 0x10:
                                     jsFeiLeiZu = 0x04;
-                                    ljll1 = 1;
+                                    ljrl = 1;
                                     break;
                                 case 0x20:
                                     jsFeiLeiZu = 0x04;
-                                    ljll1 = 2;
+                                    ljrl = 2;
                                     break;
                                 case 0x40:
                                     jsFeiLeiZu = 0x04;
-                                    ljll1 = 3;
+                                    ljrl = 3;
                                     break;
                                 default:
-                                    ljll1 = 0x00;
+                                    ljrl = 0x00;
                                     break;
                             }
                         }
@@ -383,14 +381,14 @@ namespace MbusInfo
                             {
                                 case 0x01:
                                     jsFeiLeiZu = 0x04;
-                                    ljll2 = 1;
+                                    ljll = 1;
                                     break;
                                 case 0x02:
                                     jsFeiLeiZu = 0x04;
-                                    ljll2 = 2;
+                                    ljll = 2;
                                     break;
                                 default:
-                                    ljll2 = 0x00;
+                                    ljll = 0x00;
                                     break;
                             }
                         }
@@ -430,7 +428,7 @@ namespace MbusInfo
                         return tou1;
                 }
                 // With no LJRL or LJLL slot flagged, the record ends here without touching mm.
-                if (ljll2 == 0 && ljll1 == 0)
+                if (ljll == 0 && ljrl == 0)
                 {
                     return tou1;
                 }
@@ -574,22 +572,22 @@ namespace MbusInfo
                         }
                         break;
                     case 0x01:
-                        // Group 1 multiplies by Assistant.power(10, e). ljll1, set only in the
+                        // Group 1 multiplies by Assistant.power(10, e). ljrl, set only in the
                         // branch above, routes the result to LJRL1–3; otherwise it goes to LJRL.
                         value *= Assistant.power(10, jsweizuncishu & 7);
                         if (((jsFeiLeiZu >> 4) & 0x07) == 0)
                         {
-                            if (ljll1 == 1)
+                            if (ljrl == 1)
                             {
                                 mm.LJRL1 = Convert.ToString(value);
                                 mm.LJRL1DW = "J";
                             }
-                            else if (ljll1 == 2)
+                            else if (ljrl == 2)
                             {
                                 mm.LJRL2 = Convert.ToString(value);
                                 mm.LJRL2DW = "J";
                             }
-                            else if (ljll1 == 3)
+                            else if (ljrl == 3)
                             {
                                 mm.LJRL3 = Convert.ToString(value);
                                 mm.LJRL3DW = "J";
@@ -603,16 +601,16 @@ namespace MbusInfo
                         break;
                     case 0x02://l
                         // Group 2 multiplies by Assistant.power(10, e) and divides by 1,000,000
-                        // before storing in m3; ljll2 selects LJLL1, LJLL2 or LJLL.
+                        // before storing in m3; ljll selects LJLL1, LJLL2 or LJLL.
                         value = value * Assistant.power(10, jsweizuncishu & 7) / 1000000;
                         if (((jsFeiLeiZu >> 4) & 0x07) == 0)
                         {
-                            if (ljll2 == 1)
+                            if (ljll == 1)
                             {
                                 mm.LJLL1 = Convert.ToString(value);
                                 mm.LJLL1DW = "m3";
                             }
-                            else if (ljll2 == 2)
+                            else if (ljll == 2)
                             {
                                 mm.LJLL2 = Convert.ToString(value);
                                 mm.LJLL2DW = "m3";
@@ -659,7 +657,7 @@ namespace MbusInfo
                         if (((jsFeiLeiZu >> 4) & 0x03) == 0)
                         {
                             mm.SSRL = Convert.ToString(value);
-                            mm.SSRLDW = "W".ToString();
+                            mm.SSRLDW = "W";
                         }
                         break;
                     case 0x06://j/h
@@ -773,18 +771,18 @@ namespace MbusInfo
                         {
                             value = value / 10;
                             mm.LJLL = Convert.ToString(value);
-                            mm.LJLLDW = ("ft3");
+                            mm.LJLLDW = "ft3";
                         }
                         else if ((jsweizuncishu & 0x7f) == 0x22)
                         {
                             value = value / 10;
                             mm.LJLL = Convert.ToString(value);
-                            mm.LJLLDW = ("GAL");
+                            mm.LJLLDW = "GAL";
                         }
                         else if ((jsweizuncishu & 0x7f) == 0x23)
                         {
                             mm.LJLL = Convert.ToString(value);
-                            mm.LJLLDW = ("GAL");
+                            mm.LJLLDW = "GAL";
                         }
                         else if ((jsweizuncishu & 0x7f) == 0x24)
                         {
