@@ -930,26 +930,26 @@ namespace MbusInfo
             }
             else if (bt[1] == 0x20 || bt[1] == 0x25)
             {
-                int iii = 2;
+                int index = 2;
                 //ID  表号
-                string idid = "";
+                string id = "";
                 // Bytes 8 down to 2 give the seven-byte address in hex, the reverse of the order
                 // in which S_Data writes it.
                 for (int i = 8; i > 1; i--)
                 {
-                    idid += bt[i].ToString("X2");
+                    id += bt[i].ToString("X2");
                 }
-                MM.EJDZ = idid;
+                MM.EJDZ = id;
 
 
                 // Steps past the address and the bytes at 9–13: 2 + 7 + 1 + 1 + 2 + 1 = 14, where
                 // LJLENL begins.
-                iii += 7;
-                iii += 1;
-                iii += 1;
+                index += 7;
+                index += 1;
+                index += 1;
 
-                iii += 2;
-                iii += 1;
+                index += 2;
+                index += 1;
 
 
 
@@ -957,18 +957,18 @@ namespace MbusInfo
                 // Each reading is four bytes through Assistant.bcd2Hex followed by one unit byte.
                 // This fixes LJLENL at 14–18, LJRL at 19–23, SSRL at 24–28, SSLL at 29–33 and LJLL
                 // at 34–38, unit bytes included.
-                MM.LJLENL = Convert.ToString(Assistant.bcd2Hex(bt, iii, 4));
+                MM.LJLENL = Convert.ToString(Assistant.bcd2Hex(bt, index, 4));
 
 
 
 
-                iii += 4;
+                index += 4;
                 string LJLENLDW = "KWh";
                 // Unit bytes are matched as two-digit uppercase hex text; any unlisted code keeps
                 // the preset default, so 0x07 leaves KWh.
-                string zz = bt[iii++].ToString("X2");
+                string dwbh = bt[index++].ToString("X2");
 
-                switch (zz)
+                switch (dwbh)
                 {
                     case "00":
                         LJLENLDW = "J";
@@ -997,45 +997,45 @@ namespace MbusInfo
                 MM.LJLENLDW = LJLENLDW;
 
 
-                MM.LJRL = Convert.ToString(Assistant.bcd2Hex(bt, iii, 4));
-                iii += 4;
-                string LJLENLDW1 = "KWh";
-                zz = bt[iii++].ToString("X2");
+                MM.LJRL = Convert.ToString(Assistant.bcd2Hex(bt, index, 4));
+                index += 4;
+                string LJRLDW = "KWh";
+                dwbh = bt[index++].ToString("X2");
 
-                switch (zz)
+                switch (dwbh)
                 {
                     case "00":
-                        LJLENLDW1 = "J";
+                        LJRLDW = "J";
                         break;
                     case "01":
-                        LJLENLDW1 = "KJ";
+                        LJRLDW = "KJ";
                         break;
                     case "02":
-                        LJLENLDW1 = "MJ";
+                        LJRLDW = "MJ";
                         break;
                     case "03":
-                        LJLENLDW1 = "GJ";
+                        LJRLDW = "GJ";
                         break;
                     case "04":
-                        LJLENLDW1 = "Wh";
+                        LJRLDW = "Wh";
                         break;
                     case "05":
-                        LJLENLDW1 = "KWh";
+                        LJRLDW = "KWh";
                         break;
                     case "06":
-                        LJLENLDW1 = "MWh";
+                        LJRLDW = "MWh";
                         break;
                     default:
                         break;
                 }
-                MM.LJRLDW = LJLENLDW1;
+                MM.LJRLDW = LJRLDW;
 
-                MM.SSRL = Convert.ToString(Assistant.bcd2Hex(bt, iii, 4));
-                iii += 4;
+                MM.SSRL = Convert.ToString(Assistant.bcd2Hex(bt, index, 4));
+                index += 4;
                 string SSRLDW = "Kw";
-                zz = bt[iii++].ToString("X2");
+                dwbh = bt[index++].ToString("X2");
 
-                switch (zz)
+                switch (dwbh)
                 {
                     case "00":
                         SSRLDW = "W";
@@ -1061,12 +1061,12 @@ namespace MbusInfo
                 }
                 MM.SSRLDW = SSRLDW;
 
-                MM.SSLL = Convert.ToString(Assistant.bcd2Hex(bt, iii, 4));
-                iii += 4;
+                MM.SSLL = Convert.ToString(Assistant.bcd2Hex(bt, index, 4));
+                index += 4;
                 string SSLLDW = "m3/h";
-                zz = bt[iii++].ToString("X2");
+                dwbh = bt[index++].ToString("X2");
 
-                switch (zz)
+                switch (dwbh)
                 {
                     case "00":
                         SSLLDW = "m3/h";
@@ -1094,12 +1094,12 @@ namespace MbusInfo
 
 
 
-                MM.LJLL = Convert.ToString(Assistant.bcd2Hex(bt, iii, 4));
-                iii += 4;
+                MM.LJLL = Convert.ToString(Assistant.bcd2Hex(bt, index, 4));
+                index += 4;
 
                 string LJLLDW = "m3";
-                zz = bt[iii++].ToString("X2");
-                switch (zz)
+                dwbh = bt[index++].ToString("X2");
+                switch (dwbh)
                 {
                     case "00":
                         LJLLDW = "m3";
@@ -1121,29 +1121,29 @@ namespace MbusInfo
                 // GW and HW are three bytes each, at 39–41 and 42–44, divided by 100.0. WC
                 // subtracts their raw integers first: 7050 and 5025 give (7050 - 5025) / 100.0 =
                 // 20.25.
-                int qt = (Assistant.bcd2Hex(bt, iii, 3));
-                MM.GW = Convert.ToString(Assistant.bcd2Hex(bt, iii, 3) / 100.0);
-                iii += 3;
+                int qt = Assistant.bcd2Hex(bt, index, 3);
+                MM.GW = Convert.ToString(qt / 100.0);
+                index += 3;
 
 
-                int ht = (Assistant.bcd2Hex(bt, iii, 3));
-                MM.HW = Convert.ToString(Assistant.bcd2Hex(bt, iii, 3) / 100.0);
-                iii += 3;
+                int ht = Assistant.bcd2Hex(bt, index, 3);
+                MM.HW = Convert.ToString(ht / 100.0);
+                index += 3;
 
                 MM.WC = Convert.ToString((qt - ht) / 100.0);
                 // LJGZSJ is the three bytes at 45–47, stored unscaled; the seven bytes at 48–54
                 // are then stepped over.
-                MM.LJGZSJ = Convert.ToString(Assistant.bcd2Hex(bt, iii, 3));
-                iii += 3;
+                MM.LJGZSJ = Convert.ToString(Assistant.bcd2Hex(bt, index, 3));
+                index += 3;
 
-                iii += 7;
+                index += 7;
                 // ZTZ is the two bytes at 55–56. Byte 57 is stepped over and byte 58 must be 0x16,
                 // so the array needs at least 59 bytes or an IndexOutOfRangeException is thrown.
-                MM.ZTZ = Convert.ToString(Assistant.bcd2Hex(bt, iii, 2));
-                iii += 2;
-                iii += 1;
+                MM.ZTZ = Convert.ToString(Assistant.bcd2Hex(bt, index, 2));
+                index += 2;
+                index += 1;
 
-                if (bt[iii++] != 0x16)
+                if (bt[index++] != 0x16)
                 {
                     MM.ISSUCCESS = false;
                 }
