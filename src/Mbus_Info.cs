@@ -868,8 +868,8 @@ namespace MbusInfo
         {
             float value = 0;
             int i = 0;
-            float value2 = 1;
-            float vv_0 = 1;
+            float scale = 1;
+            float byteValue = 1;
             int j = 0;
             for (i = 0; i < len; i++)
             {
@@ -877,20 +877,20 @@ namespace MbusInfo
                 // contributes 5.
                 if (((bt[i + StartByte] >> 4) & 15) > 9)
                 {
-                    vv_0 = bt[i + StartByte] & 0x0f;
+                    byteValue = bt[i + StartByte] & 0x0f;
                 }
                 else
                 {
-                    vv_0 = ((bt[i + StartByte] >> 4) & 15) * 10 + (bt[i + StartByte] & 15);
+                    byteValue = ((bt[i + StartByte] >> 4) & 15) * 10 + (bt[i + StartByte] & 15);
                 }
-                value2 = 1;
+                scale = 1;
                 for (j = 0; j < i; j++)
                 {
-                    value2 *= 100;
+                    scale *= 100;
                 }
-                vv_0 *= value2;
+                byteValue *= scale;
 
-                value += vv_0;
+                value += byteValue;
             }
             return value;
         }
